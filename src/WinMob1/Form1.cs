@@ -38,7 +38,7 @@ namespace WinMob1
             InitializeComponent();
             // Same 85×82 size as paintBox, so mouse coordinates map straight onto bitmap pixels.
             // Change both together.
-            drawArea = new Bitmap(85, 82, PixelFormat.Format16bppRgb565);
+            drawArea = new Bitmap(85, 82, PixelFormat.Format32bppRgb);
             clearImage();
             paintBox.Image = drawArea;
             // Left blank until a file is loaded; initMenuNext then labels it.
