@@ -139,7 +139,7 @@ namespace WinMob1
                     question.interval = 3;
                 else if (result == 3)
                     question.interval = 5;
-                else if (result == 5)
+                else if (result == 4)
                     question.interval = 9;
                 else
                     question.interval = 15;

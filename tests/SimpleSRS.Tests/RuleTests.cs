@@ -40,5 +40,19 @@ namespace SimpleSRS.Tests
             Assert.Equal("new", fresh.getNextQuestion().Question);
             Assert.Equal(0, fresh.currentRepetitionID);
         }
+
+        [Fact]
+        public void IntervalsNeverFallAsTheRatingRises()
+        {
+            SRSQuestionsClass srs = new SRSQuestionsClass { currentRepetitionID = 4 };
+            int[] intervals = { 0, 1, 3, 5, 9, 15, 15 };
+            for (int rating = 0; rating <= 6; rating++)
+            {
+                DataField card = Card("card", 7, 0);
+                srs.setQuestionResult(card, rating);
+                Assert.Equal(intervals[rating], card.interval);
+                Assert.Equal(4, card.lastChecked);
+            }
+        }
     }
 }
