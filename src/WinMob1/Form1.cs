@@ -63,6 +63,7 @@ namespace WinMob1
             // Joins the last point to the current one so fast moves leave an unbroken stroke. On
             // MouseDown both points match, which marks a single dot.
             g.DrawLine(pen, lX, lY, X, Y);
+            pen.Dispose();
             g.Dispose();
             paintBox.Invalidate();
         }

@@ -191,6 +191,10 @@ namespace WinMob1
                 {
                     MessageBox.Show("File " + fName + " was not found.", "Error");
                 }
+                catch (DirectoryNotFoundException)
+                {
+                    MessageBox.Show("File " + fName + " was not found.", "Error");
+                }
                 catch (InvalidOperationException)
                 {
                     MessageBox.Show("File " + fName + " has errors in it. It could not be loaded.", "Error");

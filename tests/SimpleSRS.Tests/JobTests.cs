@@ -10,8 +10,9 @@ namespace SimpleSRS.Tests
 {
     /// <summary>
     /// One test a job of the program, driven through the forms' own handlers. Program keeps static
-    /// state, so these run one after another in this class. No test opens a MessageBox: the
-    /// folder stays, since OptionsForm saves the file that an earlier test left open.
+    /// state, so these run one after another in this class. A MessageBox that a test opens is
+    /// closed by a timer. The folder stays, since OptionsForm saves the file that an earlier test
+    /// left open.
     /// </summary>
     public class JobTests : IDisposable
     {
@@ -97,6 +98,15 @@ namespace SimpleSRS.Tests
                 Assert.False(ChooseInOptions(name).IsDisposed);
                 Assert.Same(loaded, Program.data);
             }
+        }
+
+        [Fact]
+        public void Load_PathInAMissingFolderSaysNotFoundAndKeepsTheForm()
+        {
+            Timer closeMessage = new Timer { Interval = 200, Enabled = true };
+            closeMessage.Tick += (s, e) => { closeMessage.Stop(); Application.OpenForms[Application.OpenForms.Count - 1].Close(); };
+            Assert.False(ChooseInOptions(Path.Combine(dir, "no folder", "words.srs")).IsDisposed);
+            Assert.False(closeMessage.Enabled);
         }
 
         [Fact]
