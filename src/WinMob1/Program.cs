@@ -187,11 +187,7 @@ namespace WinMob1
                     _fileName = fName;
                     return true;
                 }
-                catch (FileNotFoundException)
-                {
-                    MessageBox.Show("File " + fName + " was not found.", "Error");
-                }
-                catch (DirectoryNotFoundException)
+                catch (IOException e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
                 {
                     MessageBox.Show("File " + fName + " was not found.", "Error");
                 }
