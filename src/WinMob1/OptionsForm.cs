@@ -11,8 +11,8 @@ namespace WinMob1
     public class OptionsForm : System.Windows.Forms.Form
     {
         private MainMenu mainMenu1;
-        private MenuItem menuItem1;
-        private MenuItem menuItem2;
+        private MenuItem menuItemOK;
+        private MenuItem menuItemCancel;
         private OpenFileDialog selectFileDialog;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.TextBox txtFileName;
@@ -40,12 +40,12 @@ namespace WinMob1
             }
         }
 
-        private void menuItem2_Click(object sender, EventArgs e)
+        private void menuItemCancel_Click(object sender, EventArgs e)
         {
             this.Close();
         }
 
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void menuItemOK_Click(object sender, EventArgs e)
         {
             // The previous file's progress must be written before loading replaces Program.data;
             // afterwards it would be lost.
@@ -75,22 +75,22 @@ namespace WinMob1
         private void InitializeComponent()
         {
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.menuItemOK = new System.Windows.Forms.MenuItem();
+            this.menuItemCancel = new System.Windows.Forms.MenuItem();
             this.selectFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.label1 = new System.Windows.Forms.Label();
             this.txtFileName = new System.Windows.Forms.TextBox();
             this.btnSelectFile = new System.Windows.Forms.Button();
             this.SuspendLayout();
 
-            this.mainMenu1.MenuItems.Add(this.menuItem1);
-            this.mainMenu1.MenuItems.Add(this.menuItem2);
+            this.mainMenu1.MenuItems.Add(this.menuItemOK);
+            this.mainMenu1.MenuItems.Add(this.menuItemCancel);
 
-            this.menuItem1.Text = "OK";
-            this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
+            this.menuItemOK.Text = "OK";
+            this.menuItemOK.Click += new System.EventHandler(this.menuItemOK_Click);
 
-            this.menuItem2.Text = "Cancel";
-            this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+            this.menuItemCancel.Text = "Cancel";
+            this.menuItemCancel.Click += new System.EventHandler(this.menuItemCancel_Click);
 
             this.selectFileDialog.FileName = "SimpleSRS - Select File";
             this.selectFileDialog.Filter = "SimpleSRS File|*.srs|XML File|*.xml";

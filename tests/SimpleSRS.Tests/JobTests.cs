@@ -62,7 +62,7 @@ namespace SimpleSRS.Tests
             OptionsForm options = new OptionsForm(form);
             options.Show();
             Get<TextBox>(options, "txtFileName").Text = fileName;
-            Click(options, "menuItem1_Click");
+            Click(options, "menuItemOK_Click");
             return options;
         }
 
