@@ -14,8 +14,8 @@ namespace WinMob1
     {
         private bool penDown = false;
         private Bitmap drawArea;
-        private int lX;
-        private int lY;
+        private int lastX;
+        private int lastY;
         private DataField currentQuestion;
         private MainMenu mainMenu1;
         private MenuItem menuNext;
@@ -62,7 +62,7 @@ namespace WinMob1
             Pen pen = new Pen(Color.Black);
             // Joins the last point to the current one so fast moves leave an unbroken stroke. On
             // MouseDown both points match, which marks a single dot.
-            g.DrawLine(pen, lX, lY, X, Y);
+            g.DrawLine(pen, lastX, lastY, X, Y);
             pen.Dispose();
             g.Dispose();
             paintBox.Invalidate();
@@ -79,8 +79,8 @@ namespace WinMob1
         private void paintBox_MouseDown(object sender, MouseEventArgs e)
         {
             penDown = true;
-            lX = e.X;
-            lY = e.Y;
+            lastX = e.X;
+            lastY = e.Y;
             paintDot(e.X, e.Y);
         }
 
@@ -88,8 +88,8 @@ namespace WinMob1
         {
             if (penDown)
                 paintDot(e.X, e.Y);
-            lX = e.X;
-            lY = e.Y;
+            lastX = e.X;
+            lastY = e.Y;
         }
 
         private void paintBox_MouseUp(object sender, MouseEventArgs e)
