@@ -170,9 +170,7 @@ namespace WinMob1
 
         private void menuItemOptions_Click(object sender, EventArgs e)
         {
-            OptionsForm f2 = new OptionsForm(this);
-            f2.Show();
-
+            new OptionsForm(this).Show();
         }
 
         /// <summary>

@@ -35,8 +35,7 @@ namespace WinMob1
         {
             if (selectFileDialog.ShowDialog() == DialogResult.OK)
             {
-                string fileName = selectFileDialog.FileName;
-                this.txtFileName.Text = fileName;
+                this.txtFileName.Text = selectFileDialog.FileName;
             }
         }
 
